@@ -1,0 +1,43 @@
+using System.Runtime.CompilerServices;
+using System.Security.Permissions;
+using System.Data;
+using System.Data.Common;
+namespace BrideDex.Utility.Data
+{
+    public partial class ParameterCache
+    {
+        // Fields
+        private CachingMechanism cache = new CachingMechanism();
+
+        // Methods
+        public ParameterCache()
+        {
+
+        }
+
+        /// <summary>
+        /// Parameters are keyed per command and database, so the same command text against two
+        /// databases is cached separately.
+        /// </summary>
+        private bool AlreadyCached(IDbCommand command, Database database)
+        {
+            string cacheKey = GetCacheKey(command, database);
+            return this.cache.ParameterCacheContains(cacheKey);
+        }
+
+        protected internal void Clear()
+        {
+            this.cache.Clear();
+        }
+
+        /// <summary>
+        /// Stores a copy of the command's parameters rather than the live collection, so later
+        /// edits to the command do not change the cache.
+        /// </summary>
+        public void SetParameters(DbCommand command, Database database)
+        {
+            string cacheKey = GetCacheKey(command, database);
+            this.cache.SetParameterCache(cacheKey, CreateParameterCopy(command));
+        }
+    }
+}
