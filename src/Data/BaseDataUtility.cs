@@ -19,6 +19,38 @@ namespace BrideDex.Utility.Data
         /// <summary>创建数据库处理对象</summary>				
         protected abstract Database CreateDataBase();
 
+        /// <summary>数据库操作类，首次使用时由CreateDataBase()创建</summary>
+        protected Database DataAccess
+        {
+            get
+            {
+                if (this.dataAccess == null)
+                {
+                    this.dataAccess = this.CreateDataBase();
+                }
+                return this.dataAccess;
+            }
+        }
+
+        /// <summary>根据列索引获取DataReader中的数据，为空时返回默认值</summary>
+        /// <param name="dr">数据集</param>
+        /// <param name="index">列的索引</param>
+        /// <param name="defaultT">默认值</param>
+        /// <returns>返回指定的列数的数据</returns>
+        public static T GetDataByDataReader<T>(IDataReader dr, int index, T defaultT) where T : IConvertible
+        {
+            object columnValue = dr[index];
+            if (columnValue == null || columnValue is DBNull)
+            {
+                return defaultT;
+            }
+            if (typeof(T) == typeof(string))
+            {
+                columnValue = columnValue.ToString();
+            }
+            return (T)Convert.ChangeType(columnValue, typeof(T));
+        }
+
         /// <summary>根据列名获取DataReader中的数据，为空时返回默认值</summary>
         /// <param name="dr">数据集</param>
         /// <param name="columnName">列名</param>

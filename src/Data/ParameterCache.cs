@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 using System.Data;
@@ -38,6 +39,21 @@ namespace BrideDex.Utility.Data
         {
             string cacheKey = GetCacheKey(command, database);
             this.cache.SetParameterCache(cacheKey, CreateParameterCopy(command));
+        }
+
+        private static string GetCacheKey(IDbCommand command, Database database)
+        {
+            return database.ConnectionString + ":" + command.CommandText;
+        }
+
+        private static IDataParameter[] CreateParameterCopy(DbCommand command)
+        {
+            IDataParameter[] parameters = new IDataParameter[command.Parameters.Count];
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                parameters[i] = (IDataParameter)((ICloneable)command.Parameters[i]).Clone();
+            }
+            return parameters;
         }
     }
 }
