@@ -77,9 +77,8 @@ namespace BrideDex.Utility
                 this.FillDataByList(dt);
                 return;
             }
-            // Trims the table in place down to 65535 rows, leaving room for the header row. A
-            // table of exactly 65536 rows is not trimmed.
-            if (dt.Rows.Count > 0x10000)
+            // Trims the table in place down to 65535 rows, leaving room for the header row.
+            if (dt.Rows.Count >= 0x10000)
             {
                 while (dt.Rows.Count >= 0x10000)
                 {
