@@ -62,7 +62,12 @@ namespace BrideDex.Utility
             {
                 list.Add(dt.Columns[i].ColumnName);
             }
-            this.FillDataByList(dt, list.ToArray());
+            // A table without columns has nothing to write, and an empty list would come straight
+            // back here from the overload below.
+            if (list.Count > 0)
+            {
+                this.FillDataByList(dt, list.ToArray());
+            }
         }
 
         /// <summary>

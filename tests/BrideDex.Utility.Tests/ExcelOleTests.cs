@@ -27,6 +27,12 @@ namespace BrideDex.Utility.Tests
             Assert.Equal(new[] { "0 1 id Int32", "0 a name String", "1 2 id Int32", "1  name String" }, calls);
         }
 
+        [Fact]
+        public void ATableWithoutColumnsHasNothingToWrite()
+        {
+            new ExcelOle("missing.xls").FillDataByList(new DataTable(), null);
+        }
+
         [Theory]
         [InlineData(0x10000)]
         [InlineData(0x10001)]
