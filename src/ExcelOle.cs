@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;

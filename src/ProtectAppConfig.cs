@@ -1,7 +1,4 @@
-using BrideDex.Utility;
 using System;
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 using System.Configuration;
 namespace BrideDex.Utility
 {

@@ -1,7 +1,4 @@
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 using System.Configuration;
-using System.Data.Common;
 namespace BrideDex.Utility.Data
 {
     public static class DatabaseFactory

@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 using System.Data;
 using System.Data.Common;
 namespace BrideDex.Utility.Data

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Transactions;

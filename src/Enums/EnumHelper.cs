@@ -1,7 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.ComponentModel;
-using System.Security.Permissions;
 using System.Collections.Generic;
 using System.Windows.Forms;
 namespace BrideDex.Utility.Enums

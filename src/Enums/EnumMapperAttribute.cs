@@ -1,7 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.ComponentModel;
-using System.Security.Permissions;
 using System.Reflection;
 namespace BrideDex.Utility.Enums
 {
