@@ -17,15 +17,11 @@ namespace BrideDex.Utility{
             {
                 System.Security.Cryptography.TripleDESCryptoServiceProvider cryptoServiceProvider = new System.Security.Cryptography.TripleDESCryptoServiceProvider();
                 System.Security.Cryptography.MD5CryptoServiceProvider mD5CryptoServiceProvider = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                string s = strKey;
-                byte[] key = mD5CryptoServiceProvider.ComputeHash(System.Text.Encoding.Unicode.GetBytes(s));
-                mD5CryptoServiceProvider = null;
+                byte[] key = mD5CryptoServiceProvider.ComputeHash(System.Text.Encoding.Unicode.GetBytes(strKey));
                 cryptoServiceProvider.Key = key;
                 cryptoServiceProvider.Mode = System.Security.Cryptography.CipherMode.ECB;
                 byte[] array = System.Convert.FromBase64String(strEncrypted);
-                string result = System.Text.Encoding.Unicode.GetString(cryptoServiceProvider.CreateDecryptor().TransformFinalBlock(array, 0, array.Length));
-                cryptoServiceProvider = null;
-                return result;
+                return System.Text.Encoding.Unicode.GetString(cryptoServiceProvider.CreateDecryptor().TransformFinalBlock(array, 0, array.Length));
             }
             catch (System.Exception ex)
             {
@@ -48,9 +44,7 @@ namespace BrideDex.Utility{
             {
                 System.Security.Cryptography.TripleDESCryptoServiceProvider cryptoServiceProvider = new System.Security.Cryptography.TripleDESCryptoServiceProvider();
                 System.Security.Cryptography.MD5CryptoServiceProvider mD5CryptoServiceProvider = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                string s = strKey;
-                byte[] key = mD5CryptoServiceProvider.ComputeHash(System.Text.Encoding.Unicode.GetBytes(s));
-                mD5CryptoServiceProvider = null;
+                byte[] key = mD5CryptoServiceProvider.ComputeHash(System.Text.Encoding.Unicode.GetBytes(strKey));
                 cryptoServiceProvider.Key = key;
                 cryptoServiceProvider.Mode = System.Security.Cryptography.CipherMode.ECB;
                 byte[] bytes = System.Text.Encoding.Unicode.GetBytes(strToEncrypt);
