@@ -81,9 +81,9 @@ namespace BrideDex.Utility
                 return;
             }
             // Trims the table in place down to 65535 rows, leaving room for the header row.
-            if (dt.Rows.Count >= 0x10000)
+            if (dt.Rows.Count >= EXCEL_MAXROW)
             {
-                while (dt.Rows.Count >= 0x10000)
+                while (dt.Rows.Count >= EXCEL_MAXROW)
                 {
                     dt.Rows.RemoveAt(dt.Rows.Count - 1);
                 }
@@ -110,7 +110,7 @@ namespace BrideDex.Utility
                     }
                     else
                     {
-                        str = row[columns[i]].ToString();
+                        str = row[key].ToString();
                     }
                     // Braces are doubled because each statement later goes through string.Format
                     // to insert the table and column names, and a single brace in data would break
@@ -135,35 +135,34 @@ namespace BrideDex.Utility
             {
                 connection.Open();
                 DataTable table = null;
-                string specifyTableName = "";
+                string tableName = "";
                 // Without a chosen sheet, the first table the schema lists is used; column 2 of
                 // that schema row is TABLE_NAME.
                 if (string.IsNullOrEmpty(this.specifyTableName))
                 {
-                    specifyTableName = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null).Rows[0][2].ToString().Trim();
+                    tableName = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null).Rows[0][2].ToString().Trim();
                 }
                 else
                 {
-                    specifyTableName = this.specifyTableName;
+                    tableName = this.specifyTableName;
                 }
-                specifyTableName = "[" + specifyTableName + "]";
-                string str2 = "";
-                OleDbCommand command = null;
+                tableName = "[" + tableName + "]";
+                string columnList = "";
                 // Reads one row only to get the sheet's column names from the schema table, which
                 // become the INSERT column list.
-                command = new OleDbCommand(string.Format("SELECT TOP 1 * FROM {0}", specifyTableName), connection);
+                OleDbCommand command = new OleDbCommand(string.Format("SELECT TOP 1 * FROM {0}", tableName), connection);
                 using (OleDbDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo))
                 {
                     table = reader.GetSchemaTable();
                 }
                 foreach (DataRow row in table.Rows)
                 {
-                    str2 = str2 + "[" + row["ColumnName"].ToString() + "],";
+                    columnList = columnList + "[" + row["ColumnName"].ToString() + "],";
                 }
-                str2 = str2.TrimEnd(new char[] { ',' });
-                foreach (string str3 in alSql)
+                columnList = columnList.TrimEnd(new char[] { ',' });
+                foreach (string sql in alSql)
                 {
-                    new OleDbCommand(string.Format(str3, specifyTableName, str2), connection).ExecuteNonQuery();
+                    new OleDbCommand(string.Format(sql, tableName, columnList), connection).ExecuteNonQuery();
                 }
             }
         }
