@@ -13,14 +13,12 @@ namespace BrideDex.Utility
     /// </summary>
     public sealed class ExcelOle : IDisposable
     {
-        // Fields
         public const int EXCEL_MAXROW = 0x10000;
         private string excelPath;
         private string specifyTableName;
 
         public event RenderDataFromDataRowHandler OnFillDataRowRender;
 
-        // Methods
         public ExcelOle() : this("")
         {
 
@@ -96,26 +94,26 @@ namespace BrideDex.Utility
                 builder.Append("INSERT INTO {0} ({1}) VALUES (");
                 for (int i = 0; i < length; i++)
                 {
-                    string str = "";
+                    string cellText = "";
                     string key = columns[i];
                     // When a render handler is attached it formats every cell, including nulls; a
                     // null result becomes an empty string.
                     if (this.OnFillDataRowRender != null)
                     {
-                        str = this.OnFillDataRowRender(row, row[key], key, row.Table.Columns[key].DataType);
+                        cellText = this.OnFillDataRowRender(row, row[key], key, row.Table.Columns[key].DataType);
                     }
                     else if ((row[key] == null) || (row[key] is DBNull))
                     {
-                        str = "";
+                        cellText = "";
                     }
                     else
                     {
-                        str = row[key].ToString();
+                        cellText = row[key].ToString();
                     }
                     // Braces are doubled because each statement later goes through string.Format
                     // to insert the table and column names, and a single brace in data would break
                     // that format call.
-                    builder.Append("'" + this.CleanStringForSql(str ?? "").Replace("{", "{{").Replace("}", "}}") + "',");
+                    builder.Append("'" + this.CleanStringForSql(cellText ?? "").Replace("{", "{{").Replace("}", "}}") + "',");
                 }
                 // Drops the trailing comma after the last value.
                 builder.Remove(builder.Length - 1, 1);

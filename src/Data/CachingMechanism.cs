@@ -7,10 +7,8 @@ namespace BrideDex.Utility.Data
     /// </summary>
     internal class CachingMechanism
     {
-        // Fields
         private Hashtable paramCache = Hashtable.Synchronized(new Hashtable());
 
-        // Methods
         public bool ParameterCacheContains(string key)
         {
             return this.paramCache.ContainsKey(key);

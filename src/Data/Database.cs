@@ -11,11 +11,9 @@ namespace BrideDex.Utility.Data
     /// </summary>
     public class Database
     {
-        // Fields
         private DbProviderFactory dbProviderFactory;
         private string connectionString;
 
-        // Methods
         public Database(ConnectionStringSettings settings)
         {
             this.dbProviderFactory = DbProviderFactories.GetFactory(settings.ProviderName);

@@ -5,10 +5,8 @@ namespace BrideDex.Utility.Data
 {
     public partial class ParameterCache
     {
-        // Fields
         private CachingMechanism cache = new CachingMechanism();
 
-        // Methods
         public ParameterCache()
         {
 

@@ -9,11 +9,9 @@ namespace BrideDex.Utility.Data
     /// </summary>
     internal static class TransactionScopeConnections
     {
-        // Fields
         private static Dictionary<Transaction, Dictionary<string, DbConnection>> transactionConnections =
             new Dictionary<Transaction, Dictionary<string, DbConnection>>();
 
-        // Methods
         /// <summary>
         /// The open connection that the current ambient transaction shares for this database's
         /// connection string, made on first use and disposed when that transaction completes; null
