@@ -17,7 +17,7 @@ namespace BrideDex.Utility.Enums
         public static void BindEnumToComboBox<T>(ComboBox cb, string firstItemText, string firstItemValue) where T : struct
         {
             var datas = LoadEnum<T>()
-                .ConvertAll(_input=> { return new KeyValuePair<string, string>(_input.Key.ToString(), _input.Value != null ? _input.Value.Description : _input.Key.ToString()); }); ;
+                .ConvertAll(pair=> { return new KeyValuePair<string, string>(pair.Key.ToString(), pair.Value != null ? pair.Value.Description : pair.Key.ToString()); });
             // The extra first item is added only when both its text and value are given; either
             // one null skips it.
             if (firstItemValue != null && firstItemText != null)
@@ -95,22 +95,22 @@ namespace BrideDex.Utility.Enums
             List<KeyValuePair<T, EnumMapperAttribute>> list = new List<KeyValuePair<T, EnumMapperAttribute>>();
             if (CheckIsTypeEnum(typeof(T), true))
             {
-                Array.ForEach(Enum.GetValues(typeof(T)) as T[], delegate(T _enumData)
+                Array.ForEach(Enum.GetValues(typeof(T)) as T[], delegate(T enumValue)
                 {
                     list.Add(new KeyValuePair<T, EnumMapperAttribute>
-                        (_enumData ,
-                        EnumMapperAttribute.GetSelf(typeof(T).GetField(_enumData.ToString()))));
+                        (enumValue,
+                        EnumMapperAttribute.GetSelf(typeof(T).GetField(enumValue.ToString()))));
                 });
             }
             return list;
         }
 
-/// <summary>
-/// Returns default(T) when the selected key is not a defined member name, such as the extra first
-/// item added by BindEnumToComboBox. SelectedItem must be a KeyValuePair&lt;string, string&gt;, so
-/// a null selection throws on the cast.
-/// </summary>
-public static T LoadEnumComboBoxCurrentSelect<T>(ComboBox cb) where T : struct
+        /// <summary>
+        /// Returns default(T) when the selected key is not a defined member name, such as the extra
+        /// first item added by BindEnumToComboBox. SelectedItem must be a
+        /// KeyValuePair&lt;string, string&gt;, so a null selection throws on the cast.
+        /// </summary>
+        public static T LoadEnumComboBoxCurrentSelect<T>(ComboBox cb) where T : struct
         {
             T retValue = default(T);
             KeyValuePair<string, string> pair = (KeyValuePair<string, string>)cb.SelectedItem;

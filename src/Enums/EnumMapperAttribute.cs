@@ -26,8 +26,7 @@ namespace BrideDex.Utility.Enums
         /// </summary>
         public static EnumMapperAttribute GetSelf(MemberInfo memberInfo)
         {
-            object customAttribute = Attribute.GetCustomAttribute(memberInfo, typeof(EnumMapperAttribute));
-            return (customAttribute as EnumMapperAttribute);
+            return Attribute.GetCustomAttribute(memberInfo, typeof(EnumMapperAttribute)) as EnumMapperAttribute;
         }
     }
 }
